@@ -25,8 +25,7 @@ public class Garage : MenuScreen
 
     public override void Start()
     {
-        // Calls base Awake again instead of base Start.
-        base.Awake();
+        base.Start();
     }
 
     /// <summary>
@@ -123,11 +122,11 @@ public class Garage : MenuScreen
     }
 
     /// <summary>
-    /// List slot per home city; Null and unknown locations share slot 0.
+    /// List slot per home city; None and unknown locations share slot 0.
     /// </summary>
     private int GetIndex(VehicleSkin skin)
     {
-        if (skin.homeLocation == Location.Null)
+        if (skin.homeLocation == Location.None)
         {
             return 0;
         }

@@ -397,6 +397,7 @@ public class LuckyWheel : MenuScreen
         bottomSpeedText.text = "SPEED: " + chosenCar.skin.speed * 5f;
 
         doneUIHolder.SetActive(true);
+        spinAgainButton.gameObject.SetActive(true);
     }
 
     void StopCarSpawning()

@@ -12,6 +12,8 @@ public class OptionsMenu : MenuScreen
 
     public Button removeAdsButton;
 
+    public const string noAdsProduct = "no_ads";
+
     public override void Awake()
     {
         base.Awake();
@@ -46,7 +48,7 @@ public class OptionsMenu : MenuScreen
 
     public void RestorePurchasesButton()
     {
-
+        Store.Restore(ApplyPurchase);
     }
 
     public void PrivacyButton()
@@ -56,7 +58,22 @@ public class OptionsMenu : MenuScreen
 
     public void NoAdsButton()
     {
+        Store.Buy(noAdsProduct, delegate (bool bought)
+        {
+            if (bought)
+            {
+                ApplyPurchase(noAdsProduct);
+            }
+        });
+    }
 
+    void ApplyPurchase(string productId)
+    {
+        if (productId == noAdsProduct)
+        {
+            Var.adsEnabled = false;
+            Refresh();
+        }
     }
 
     public void Refresh()

@@ -4,7 +4,8 @@ public enum ChunkType
 {
 	Start,
 	Middle,
-	End
+	End,
+	Cross
 }
 
 public class RoadPiece : GameEntity

@@ -696,7 +696,7 @@ public class World : MonoBehaviour
             if (go == null || go.gameObject.activeSelf)
                 continue;
             // Only skins at home in this environment, or anywhere, are used.
-            if (go.skin.homeLocation == VehicleSkin.LocationType.Any || go.skin.homeLocation == currentEnvironment.locationType)
+            if (go.skin.homeLocation == Location.None || go.skin.homeLocation == currentEnvironment.locationType)
             {
                 spawnableObjects.Add(go);
             }
