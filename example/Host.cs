@@ -108,7 +108,7 @@ public static class Host
     {
         Vector3 p = spot.transform.position;
         if (spot.type == ParkingSpot.Type.Normal)
-            return (spot.parked ? "spot, taken" : "spot, free") + (spot.tutorialObject ? "  <- park here" : "");
+            return (spot.parked ? "spot, taken" : "spot, free") + (spot.tutorialObject && !spot.parked ? "  <- park here" : "");
         Vehicle car = The.world.vehicles.FirstOrDefault(v => Near(v.transform.position, p, Var.parkingSpotSize / 2));
         if (spot.parked) return car && car.state == Vehicle.State.Crashed ? "roadside car, crashed" : "roadside car";
         IllegalParkingSpot obstacle = The.world.illegalParkingSpotPool.FirstOrDefault(o => o.gameObject.activeSelf && Near(o.transform.position, p, o.GetSize() / 2));

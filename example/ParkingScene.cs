@@ -474,6 +474,7 @@ public class ParkingScene
     {
         OptionsMenu options = Ui("Options", canvas).AddComponent<OptionsMenu>();
         Transform t = options.transform;
+        Label(t, "Title", "OPTIONS");
         options.soundButton = ButtonTo(t, "Sound", "SOUND", options.ToggleSound);
         options.soundCheckmark = Label(options.soundButton.transform, "Checkmark", "[on]").gameObject;
         options.vibrationButton = ButtonTo(t, "Vibration", "VIBRATION", options.ToggleVibration);

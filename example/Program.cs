@@ -19,6 +19,7 @@ public static class Program
             string argument = words.Length > 1 ? words[1].Trim() : "";
             bool left = !argument.StartsWith("r", StringComparison.OrdinalIgnoreCase);
             string answer = null;
+            Console.WriteLine("> " + line.Trim());
             switch (words[0].ToLowerInvariant())
             {
                 case "tap": Host.Tap(left); break;
@@ -27,10 +28,8 @@ public static class Program
                 case "wait": Host.Wait(float.Parse(argument, System.Globalization.CultureInfo.InvariantCulture)); break;
                 case "click": answer = Host.Click(argument); break;
                 case "quit": return;
-                case "": continue;
                 default: answer = "commands: tap left|right, press left|right, release, wait SECONDS, click NAME, quit"; break;
             }
-            Console.WriteLine("> " + line.Trim());
             if (answer != null) Console.WriteLine(answer);
             Console.Write(Host.Screen());
         }
