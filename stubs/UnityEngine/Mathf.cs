@@ -7,9 +7,7 @@ namespace UnityEngine
     {
         public const float PI = (float)Math.PI;
         public const float Deg2Rad = PI * 2f / 360f;
-        public const float Rad2Deg = 1f / Deg2Rad;
         public const float Infinity = float.PositiveInfinity;
-        public static readonly float Epsilon = float.Epsilon;
 
         public static float Clamp(float value, float min, float max)
         {
@@ -33,38 +31,15 @@ namespace UnityEngine
 
         public static float Lerp(float a, float b, float t) => a + (b - a) * Clamp01(t);
 
-        public static float InverseLerp(float a, float b, float value) => a != b ? Clamp01((value - a) / (b - a)) : 0f;
-
         public static float Sign(float f) => f >= 0f ? 1f : -1f;
 
         public static float Max(float a, float b) => a > b ? a : b;
 
         public static int Max(int a, int b) => a > b ? a : b;
 
-        public static float Max(params float[] values)
-        {
-            if (values.Length == 0)
-            {
-                return 0f;
-            }
-            float m = values[0];
-            for (int i = 1; i < values.Length; i++)
-            {
-                if (values[i] > m)
-                {
-                    m = values[i];
-                }
-            }
-            return m;
-        }
-
         public static float Min(float a, float b) => a < b ? a : b;
 
-        public static int Min(int a, int b) => a < b ? a : b;
-
         public static float Abs(float f) => Math.Abs(f);
-
-        public static int Abs(int value) => Math.Abs(value);
 
         public static float Ceil(float f) => (float)Math.Ceiling(f);
 
@@ -72,28 +47,10 @@ namespace UnityEngine
 
         public static float Floor(float f) => (float)Math.Floor(f);
 
-        public static int FloorToInt(float f) => (int)Math.Floor(f);
-
-        public static float Round(float f) => (float)Math.Round(f);
-
         public static int RoundToInt(float f) => (int)Math.Round(f);
 
         public static float Sin(float f) => (float)Math.Sin(f);
 
         public static float Cos(float f) => (float)Math.Cos(f);
-
-        public static float Sqrt(float f) => (float)Math.Sqrt(f);
-
-        public static float MoveTowards(float current, float target, float maxDelta)
-        {
-            if (Math.Abs(target - current) <= maxDelta)
-            {
-                return target;
-            }
-            return current + Sign(target - current) * maxDelta;
-        }
-
-        public static bool Approximately(float a, float b) =>
-            Math.Abs(b - a) < Max(1e-6f * Max(Math.Abs(a), Math.Abs(b)), Epsilon * 8f);
     }
 }

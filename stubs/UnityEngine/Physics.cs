@@ -55,11 +55,7 @@ namespace UnityEngine
         public Vector3 size = Vector3.one;
     }
 
-    public class SphereCollider : Collider
-    {
-        public Vector3 center;
-        public float radius = 0.5f;
-    }
+    public class SphereCollider : Collider { }
 
     public struct ContactPoint
     {

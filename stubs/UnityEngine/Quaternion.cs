@@ -114,12 +114,6 @@ namespace UnityEngine
             float d = (float)(deg < 0.0 ? deg + 360.0 : deg);
             return d >= 360f ? 0f : Math.Abs(d);
         }
-
-        public static float Angle(Quaternion a, Quaternion b)
-        {
-            float dot = Math.Min(Math.Abs(a.x * b.x + a.y * b.y + a.z * b.z + a.w * b.w), 1f);
-            return dot > 1f - 1e-6f ? 0f : (float)(Math.Acos(dot) * 2.0 * 180.0 / Math.PI);
-        }
     }
 
     public struct Matrix4x4
