@@ -16,6 +16,7 @@ public static class Host
     public static void Start(int? seed = null)
     {
         if (seed.HasValue) UnityEngine.Random.InitState(seed.Value);
+        EngineHost.SetScreen(1080, 1920);
         EngineHost.RegisterScene(new ParkingScene().Build);
         SceneManager.LoadScene(0);
         Frame();

@@ -388,6 +388,12 @@ namespace UnityEngine
         /// <summary>The pointer (mouse button 0) as the next frame will read it.</summary>
         public static void SetPointer(bool pressed, Vector2 position) { Input.Set(pressed, position); }
 
+        public static void SetScreen(int width, int height)
+        {
+            Screen.width = width;
+            Screen.height = height;
+        }
+
         /// <summary>Ends the session: every object goes, time and input start again.</summary>
         public static void Reset() { Engine.Reset(); }
     }
@@ -483,8 +489,8 @@ namespace UnityEngine
 
     public static class Screen
     {
-        public static int width { get; } = 1080;
-        public static int height { get; } = 1920;
+        public static int width { get; internal set; }
+        public static int height { get; internal set; }
     }
 
     public static class Application
