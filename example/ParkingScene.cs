@@ -108,13 +108,13 @@ public class ParkingScene
 
         cars = new[]
         {
-            Car("TAXI", 10, 4, Location.None, true),
-            Car("SEDAN", 12, 4, Location.None, false),
-            Car("PICKUP", 15, 5, Location.None, true),
-            Car("VAN", 20, 3, Location.None, false),
-            Car("SPORTS", 60, 8, Location.None, true),
-            Car("YELLOW CAB", 25, 5, Location.NewYork, false),
-            Car("KEI CAR", 30, 4, Location.Tokyo, false),
+            Car("TAXI", 10, 4, Location.None, new Color(1, 0.8f, 0), true),
+            Car("SEDAN", 12, 4, Location.None, new Color(0.2f, 0.3f, 0.8f), false),
+            Car("PICKUP", 15, 5, Location.None, new Color(0.6f, 0.1f, 0.1f), true),
+            Car("VAN", 20, 3, Location.None, Color.white, false),
+            Car("SPORTS", 60, 8, Location.None, new Color(0.9f, 0, 0), true),
+            Car("YELLOW CAB", 25, 5, Location.NewYork, new Color(1, 0.9f, 0.1f), false),
+            Car("KEI CAR", 30, 4, Location.Tokyo, new Color(0.5f, 0.8f, 0.6f), false),
         };
 
         roadsidePrefab = Make<RoadsideVehicle>("RoadsideVehicle", null);
@@ -155,9 +155,10 @@ public class ParkingScene
         };
     }
 
-    VehicleSkin Car(string carName, int parkingBonus, float speed, Location home, bool feedback)
+    VehicleSkin Car(string carName, int parkingBonus, float speed, Location home, Color color, bool feedback)
     {
         VehicleSkin skin = Make<VehicleSkin>(carName, null);
+        skin.color = color;
         skin.carName = carName;
         skin.parkingBonus = parkingBonus;
         skin.speed = speed;

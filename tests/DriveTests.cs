@@ -87,8 +87,9 @@ public class DriveTests
         Session.Start();
         Var.tutorialComplete = true;
         Var.manualDirection = true;
-        ParkingSpot spot = Session.DriveTo(s => s.parked && s.type == ParkingSpot.Type.Illegal);
-        Vehicle roadside = The.world.vehicles.First(v => Mathf.Abs(v.transform.position.z - spot.transform.position.z) < 1 && Left(v) == Left(spot));
+        Vehicle roadside = null;
+        ParkingSpot spot = Session.DriveTo(s => s.parked && (roadside = The.world.vehicles.FirstOrDefault(v =>
+            Mathf.Abs(v.transform.position.z - s.transform.position.z) < 1 && Left(v) == Left(s))) && roadside.skin.GetComponent<AdvancedRigidbody>());
 
         Host.Tap(Left(spot));
 
@@ -97,6 +98,9 @@ public class DriveTests
         Assert.Equal(Vehicle.State.Crashed, roadside.state);
         Assert.Equal(Vehicle.State.Crashed, The.player.state);
         Assert.False(roadside.skin.boxCollider.enabled);
+        GameEffect smoke = Object.FindObjectsOfType<GameEffect>().First(e => e.name == "CrashSmoke(Clone)");
+        Assert.NotEqual(Color.white, roadside.skin.color);
+        Assert.Equal(roadside.skin.color, smoke.particleSystems[0].main.startColor.color);
     }
 
     [Fact]

@@ -22,8 +22,10 @@ public class SettingsTests
         Host.Click("Options");
         Assert.Contains("[SOUND], [VIBRATION]", Session.Screen());
         Host.Click("Sound");
-        Assert.True(Audio.PlayClip(The.resources.sounds.click));
+        GameSound sound = Audio.PlayClip(The.resources.sounds.click);
         Assert.Contains("sounds: click", Session.Screen());
+        Host.Wait(0.2f);
+        Assert.False(sound);
     }
 
     [Fact]

@@ -1,6 +1,5 @@
 // Part of the Unity engine stand-in: Color.
 using System;
-using System.Globalization;
 
 namespace UnityEngine
 {
@@ -41,8 +40,5 @@ namespace UnityEngine
                 a.b + (b.b - a.b) * t,
                 a.a + (b.a - a.a) * t);
         }
-
-        public override string ToString() =>
-            string.Format(CultureInfo.InvariantCulture, "RGBA({0:F3}, {1:F3}, {2:F3}, {3:F3})", r, g, b, a);
     }
 }

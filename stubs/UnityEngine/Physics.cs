@@ -60,7 +60,6 @@ namespace UnityEngine
     public struct ContactPoint
     {
         public Vector3 point { get; internal set; }
-        public Collider thisCollider { get; internal set; }
         public Collider otherCollider { get; internal set; }
     }
 
@@ -111,7 +110,7 @@ namespace UnityEngine
             {
                 relativeVelocity = relativeVelocity,
                 collider = other,
-                contacts = new[] { new ContactPoint { point = point, thisCollider = self, otherCollider = other } }
+                contacts = new[] { new ContactPoint { point = point, otherCollider = other } }
             };
             foreach (Component c in self.gameObject.components.ToArray())
                 Engine.Send(c, "OnCollisionEnter", collision);
