@@ -7,10 +7,6 @@ namespace UnityEngine
     {
         public int value { get; set; }
 
-        public static implicit operator int(LayerMask mask) => mask.value;
-
-        public static implicit operator LayerMask(int intVal) => new LayerMask { value = intVal };
-
         public static int NameToLayer(string layerName)
         {
             switch (layerName)
