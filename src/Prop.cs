@@ -51,9 +51,9 @@ public class Prop : MonoBehaviour
             Rigidbody[] rigidbodies = effect.GetComponentsInChildren<Rigidbody>();
             foreach (Rigidbody rb in rigidbodies)
             {
-                // Integer Random.Range excludes the top, so the upward speed is 4 to 6 times
-                // breakUpMultiplier and z runs from -3 to 2.
-                rb.velocity = new Vector3(Mathf.Sign(transform.position.x * Random.Range(3, 6)), Random.Range(4, 7) * breakUpMultiplier, Random.Range(-3, 3));
+                // Integer Random.Range excludes the top, so x is 3 to 5 away from the road, the
+                // upward speed is 4 to 6 times breakUpMultiplier and z runs from -3 to 2.
+                rb.velocity = new Vector3(Mathf.Sign(transform.position.x) * Random.Range(3, 6), Random.Range(4, 7) * breakUpMultiplier, Random.Range(-3, 3));
                 // Raised so a spin of 5 to 9 times breakRotationMult is not capped by a lower
                 // limit.
                 rb.maxAngularVelocity = 30;

@@ -78,7 +78,8 @@ public class DriveTests
         Assert.True(Session.Until(() => GameLogic.gameState == GameState.GameOver, 2));
         Assert.Equal(LoseType.IllegalPark, GameLogic.loseType);
         Assert.False(prop);
-        Assert.Contains(Object.FindObjectsOfType<GameEffect>(), e => e.name == "HydrantPieces(Clone)");
+        GameEffect pieces = Object.FindObjectsOfType<GameEffect>().First(e => e.name == "HydrantPieces(Clone)");
+        Assert.All(pieces.GetComponentsInChildren<Rigidbody>(), rb => Assert.InRange(rb.velocity.x * (Left(spot) ? -1 : 1), 3, 5));
     }
 
     [Fact]
