@@ -79,7 +79,9 @@ public class DriveTests
         Assert.Equal(LoseType.IllegalPark, GameLogic.loseType);
         Assert.False(prop);
         GameEffect pieces = Object.FindObjectsOfType<GameEffect>().First(e => e.name == "HydrantPieces(Clone)");
-        Assert.All(pieces.GetComponentsInChildren<Rigidbody>(), rb => Assert.InRange(rb.velocity.x * (Left(spot) ? -1 : 1), 3, 5));
+        Rigidbody[] bodies = pieces.GetComponentsInChildren<Rigidbody>();
+        Assert.NotEmpty(bodies);
+        Assert.All(bodies, rb => Assert.InRange(rb.velocity.x * (Left(spot) ? -1 : 1), 3, 5));
     }
 
     [Fact]
