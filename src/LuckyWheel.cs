@@ -256,8 +256,8 @@ public class LuckyWheel : MenuScreen
             case Type.Cars:
 
                 // Picks the car with the smallest |y| among cars still approaching: left lane
-                // below y -200, right lane above y 200. The choice stays null when no car is in
-                // either zone.
+                // below y -200, right lane above y 200. When no car is in either zone the wheel
+                // keeps spinning, and the next stop picks again.
                 UIVehicle closestCar = null;
                 float closestDist = Mathf.Infinity;
 
@@ -278,6 +278,12 @@ public class LuckyWheel : MenuScreen
                 }
 
                 chosenCar = closestCar;
+
+                if (chosenCar == null)
+                {
+                    active = true;
+                    break;
+                }
 
                 StartCoroutine(StopWheelCoroutine());
 

@@ -51,6 +51,30 @@ public class WheelAndGarageTests
     }
 
     [Fact]
+    public void AStopWhileNoCarIsInEitherApproachZoneKeepsTheWheelSpinning()
+    {
+        Session.Start();
+        The.luckyWheel.carWheelHolder.sizeDelta = new Vector2(600, 500);
+        Var.stars = Var.luckyWheelStarsNeeded;
+        The.gameUI.RefreshMainMenu();
+        Host.Click("LuckyWheel");
+        bool Approaching(UIVehicle car)
+        {
+            Vector3 pos = car.transform.localPosition;
+            return (pos.x < 0 && pos.y < -200) || (pos.x > 0 && pos.y > 200);
+        }
+        Assert.True(Session.Until(() => !The.luckyWheel.cars.Any(Approaching), 2));
+
+        Assert.Null(Host.Click("Stop"));
+        Assert.Contains("GET A CAR", Session.Screen());
+        Assert.Contains("[STOP]", Session.Screen());
+
+        Assert.True(Session.Until(() => The.luckyWheel.cars.Any(Approaching), 2));
+        Assert.Null(Host.Click("Stop"));
+        Assert.True(Session.Until(() => The.luckyWheel.doneUIHolder.activeSelf, 5));
+    }
+
+    [Fact]
     public void TheSpinAgainButtonSpinsThroughARewardedAd()
     {
         Session.Start();
