@@ -302,7 +302,7 @@ public class World : MonoBehaviour
                         }
 
                         // Only one side gets a lane at a time. The right side is rolled only when
-                        // the left has none.
+                        // the left has none, and cleared when the left has one.
                         if (leftLane == SideLaneType.None)
                         {
                             if (rightLane == SideLaneType.None && Random.value < sideLaneChance)
@@ -313,6 +313,10 @@ public class World : MonoBehaviour
                             {
                                 rightLane = SideLaneType.None;
                             }
+                        }
+                        else
+                        {
+                            rightLane = SideLaneType.None;
                         }
                     }
                 }
@@ -422,7 +426,8 @@ public class World : MonoBehaviour
 
     private ParkingSpot SpwanIllegalParkingSpot(Vector3 pos, ParkDirection dir)
     {
-        var obstacle = GetNextObstacle(illegalParkingSpotPool.ToArray());
+        // Only obstacles not already on the road are free to be placed.
+        var obstacle = GetNextObstacle(illegalParkingSpotPool.Where(o => !o.gameObject.activeSelf).ToArray());
         pos = AdjustPosForObstacle(pos, obstacle.GetSize(), dir);
         // Longer obstacles are shifted forward by half their excess so they start at pos. A 5-long
         // obstacle with 3.1 spots moves 0.95.
@@ -520,7 +525,7 @@ public class World : MonoBehaviour
 
         while (dist > smallestFiller)
         {
-            foreach (var obstacle in spaceFillersPool.OrderBy(x => r.Next()))
+            foreach (var obstacle in spaceFillersPool.Where(x => !x.gameObject.activeSelf).OrderBy(x => r.Next()))
             {
                 // Take the first available block that will fit
                 if (obstacle.GetSize() < dist)

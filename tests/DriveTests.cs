@@ -85,6 +85,19 @@ public class DriveTests
     }
 
     [Fact]
+    public void EachIllegalSpotKeepsItsObstacleWhileOthersAreOnTheRoad()
+    {
+        Session.Start();
+        Var.tutorialComplete = true;
+        The.world.currentRealSpotChance = The.world.realSpotChanceIncrease = 0;
+        The.world.minParkingSpotDist = 5;
+        Host.Tap(true);
+
+        Assert.False(Session.Until(() => The.world.activeParkingSpots.Any(s => s.type == ParkingSpot.Type.Illegal && !s.parked &&
+            !The.world.illegalParkingSpotPool.Any(o => o.gameObject.activeSelf && Mathf.Abs(o.transform.position.z - s.transform.position.z) < 1 && Left(o) == Left(s))), 10));
+    }
+
+    [Fact]
     public void PullingInToARoadsideCarCrashesBothCars()
     {
         Session.Start();
