@@ -237,6 +237,7 @@ public class Var
 		currentLevel = 1;
 		stars = 0;
 		bestScore = 0;
+		currentLocationSpawnBonus = locationSpawnBonus;
 
 		// Save rewrites the file straight away with the reset car list, replacing the empty data
 		// written above.

@@ -133,6 +133,10 @@ public class VehicleSkin : MonoBehaviour
     /// Starts at 1, so the editor only refreshes once paletteUv differs from 1.
     /// </summary>
     private int oldPaletteUv = 1;
+    /// <summary>
+    /// The mesh asset of each palette filter while the editor shows a copy of it.
+    /// </summary>
+    private System.Collections.Generic.Dictionary<MeshFilter, Mesh> editorMeshes = new System.Collections.Generic.Dictionary<MeshFilter, Mesh>();
 
     internal BatchableObject[] batchableObjects = new BatchableObject[] { };
 
@@ -201,6 +205,13 @@ public class VehicleSkin : MonoBehaviour
         {
             foreach (MeshFilter paletteFilter in paletteFilters)
             {
+                Mesh editorMesh;
+                if (!Application.isPlaying && editorMeshes.TryGetValue(paletteFilter, out editorMesh))
+                {
+                    // The palettes are read from the asset, not from the copy the editor shows.
+                    paletteFilter.sharedMesh = editorMesh;
+                }
+
                 Vector2[] selectedPalette = paletteFilter.sharedMesh.uv;
 
                 switch (paletteUv)
@@ -262,7 +273,10 @@ public class VehicleSkin : MonoBehaviour
                 }
                 else
                 {
-                    // In the editor this writes into the shared mesh asset itself.
+                    // In the editor the filter shows a copy of the shared mesh asset, so the asset
+                    // and its other users keep their UVs.
+                    editorMeshes[paletteFilter] = paletteFilter.sharedMesh;
+                    paletteFilter.sharedMesh = Instantiate(paletteFilter.sharedMesh);
                     paletteFilter.sharedMesh.SetUVs(0, new System.Collections.Generic.List<Vector2>(selectedPalette));
                 }
             }
