@@ -5,12 +5,17 @@ using Xunit;
 
 public class WheelAndGarageTests
 {
-    static string SpinTheWheel()
+    static void OpenTheWheel()
     {
         Var.stars = Var.luckyWheelStarsNeeded;
         The.gameUI.RefreshMainMenu();
         Assert.Null(Host.Click("LuckyWheel"));
         Assert.Equal(0, Var.stars);
+    }
+
+    static string SpinTheWheel()
+    {
+        OpenTheWheel();
         Host.Wait(1);
         Assert.Null(Host.Click("Stop"));
         Assert.True(Session.Until(() => The.luckyWheel.doneUIHolder.activeSelf, 5));
@@ -55,9 +60,7 @@ public class WheelAndGarageTests
     {
         Session.Start();
         The.luckyWheel.carWheelHolder.sizeDelta = new Vector2(600, 500);
-        Var.stars = Var.luckyWheelStarsNeeded;
-        The.gameUI.RefreshMainMenu();
-        Host.Click("LuckyWheel");
+        OpenTheWheel();
         bool Approaching(UIVehicle car)
         {
             Vector3 pos = car.transform.localPosition;
