@@ -57,11 +57,11 @@ public class AdvancedRigidbody : MonoBehaviour
     {
         if (!body) return;
 
-        bool playedSound = false;
+        bool feedbackGiven = false;
 
         foreach (ContactPoint contact in collision.contacts)
         {
-            if (playedSound) break;
+            if (feedbackGiven) break;
 
             foreach (CollisionFeedback fb in collisionSets)
             {
@@ -91,7 +91,7 @@ public class AdvancedRigidbody : MonoBehaviour
                         }
                     }
 
-                    playedSound = true;
+                    feedbackGiven = true;
                     break;
                 }
             }

@@ -111,7 +111,7 @@ public class GameOver : MenuScreen
 			g.transform.parent.GetComponent<Image>().sprite = starEmpty;
 
 		}
-		StartCoroutine(GameOverCorountine());//this is where we count up the score and whatnot
+		StartCoroutine(GameOverCoroutine());//this is where we count up the score and whatnot
 	}
 
 	/// <summary>
@@ -163,7 +163,7 @@ public class GameOver : MenuScreen
 	}
 
 
-	IEnumerator GameOverCorountine() //count up score, stars and score bar before continue button can be pressed
+	IEnumerator GameOverCoroutine() //count up score, stars and score bar before continue button can be pressed
 	{
 		scoreNumberText.text = "$" + 0;
 		yield return new WaitForSecondsRealtime(0.3f);
@@ -173,7 +173,7 @@ public class GameOver : MenuScreen
 		int oldScoreNumber = 0;
 		int scoreNumber = 0;
 
-		int starsRecieved = 0;
+		int starsReceived = 0;
 		Audio.PlayClip(The.resources.sounds.counterFill);
 
 		while (barPos < 1)
@@ -202,19 +202,19 @@ public class GameOver : MenuScreen
 			for (int i = 0; i < stars.Length; i++)
 			{
 
-				// Stars are awarded strictly in order; the check on starsRecieved prevents
+				// Stars are awarded strictly in order; the check on starsReceived prevents
 				// skipping a star.
-				if (completionPercent * barPos >= Var.starPercentages[i] && i == starsRecieved && !stars[i].activeSelf)
+				if (completionPercent * barPos >= Var.starPercentages[i] && i == starsReceived && !stars[i].activeSelf)
 				{
 					stars[i].SetActive(true);
-					starsRecieved++;
+					starsReceived++;
 
 					if (GameLogic.gameState == GameState.GameOver)
 					{
-						GameSound lowestGradeSound = Audio.PlayClip(The.resources.sounds.getStar);
-						if (lowestGradeSound)
+						GameSound starSound = Audio.PlayClip(The.resources.sounds.getStar);
+						if (starSound)
 						{
-							lowestGradeSound.source.pitch = 1 + (starsRecieved * 0.15f);
+							starSound.source.pitch = 1 + (starsReceived * 0.15f);
 						}
 
 						stars[i].transform.parent.GetComponent<Image>().sprite = starFull;

@@ -209,13 +209,13 @@ public class World : MonoBehaviour
         var spawnPosition = new Vector3(Var.roadWidth * xPositionMult, 0, lastPos);
 
         // True once the last spot, real or illegal, is more than minParkingSpotDist behind.
-        var minParkingSpotWidth = spawnPosition.z - lastParkingSpotPos > minParkingSpotDist;
+        var pastMinParkingSpotDist = spawnPosition.z - lastParkingSpotPos > minParkingSpotDist;
         // Roughly 30% of eligible pieces become a spot. Once the tutorial spot exists, no further
         // spots of either kind spawn.
         if ((canSpawnParkingSpot || GameLogic.gameState != GameState.InGame) &&
             !The.gameLogic.tutorialParkingSpotSpawned &&
             spawnPosition.z > firstParkingSpotDist &&
-            minParkingSpotWidth &&
+            pastMinParkingSpotDist &&
             Random.value > 0.7f)
         {
             var spawnSeed = Random.value;
@@ -238,7 +238,7 @@ public class World : MonoBehaviour
             else
             {
                 currentRealSpotChance += realSpotChanceIncrease;
-                SpwanIllegalParkingSpot(spawnPosition, dir);
+                SpawnIllegalParkingSpot(spawnPosition, dir);
             }
         }
         else
@@ -424,7 +424,7 @@ public class World : MonoBehaviour
         return spot;
     }
 
-    private ParkingSpot SpwanIllegalParkingSpot(Vector3 pos, ParkDirection dir)
+    private ParkingSpot SpawnIllegalParkingSpot(Vector3 pos, ParkDirection dir)
     {
         // Only obstacles not already on the road are free to be placed.
         var obstacle = GetNextObstacle(illegalParkingSpotPool.Where(o => !o.gameObject.activeSelf).ToArray());
@@ -489,7 +489,7 @@ public class World : MonoBehaviour
         return null;
     }
 
-    GameObject SpwanCurbPiece(Vector3 pos)
+    GameObject SpawnCurbPiece(Vector3 pos)
     {
         return null;
     }
@@ -617,9 +617,9 @@ public class World : MonoBehaviour
                 roadPiecePool.Add(o);
             }
 
-            var spawnThisPlease = Instantiate(defaultRoadPiece, GameEntity.pool);
-            defaultRoadPiecePool.Add(spawnThisPlease);
-            roadPiecePool.Add(spawnThisPlease);
+            var defaultPiece = Instantiate(defaultRoadPiece, GameEntity.pool);
+            defaultRoadPiecePool.Add(defaultPiece);
+            roadPiecePool.Add(defaultPiece);
         }
 
         for (var j = 0; j < 50; j++)
