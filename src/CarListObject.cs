@@ -56,16 +56,11 @@ public class CarListObject : MonoBehaviour
 
 		speedBonusText.text = "speed: "+(data.speed*5).ToString();
 
-		parkingBonusText.text = "earns: $" + (data.GetParkingBonus(carCount)).ToString();
+		parkingBonusText.text = "earns: $" + data.GetParkingBonus(carCount).ToString();
 
 		carNameText.gameObject.SetActive(isUnlocked);
 		lockedText.gameObject.SetActive(!isUnlocked);
-		Sprite backgroundSprite = The.resources.sprites.buttonGreen;
-
-
-
-		CarRarity rarity = data.GetCarRarity();
-		backgroundSprite = GameUI.GetCarRaritySprite(rarity);
+		Sprite backgroundSprite = GameUI.GetCarRaritySprite(data.GetCarRarity());
 
 		GameObject carObject = Instantiate(data.model, carParent);
 

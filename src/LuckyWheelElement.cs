@@ -26,9 +26,9 @@ public class LuckyWheelElement : MonoBehaviour
 
         carData = data;
 
-        text.text = (data.carName);
+        text.text = data.carName;
 
-        GameObject model = Instantiate(carData.model, carParent);
+        Instantiate(carData.model, carParent);
 
         // Runs after the model is instantiated, so the new model also moves onto layer 5, Unity's
         // UI layer.
@@ -50,7 +50,7 @@ public class LuckyWheelElement : MonoBehaviour
 
         this.powerUp = powerUp;
 
-        text.text = (powerUp.ToString());
+        text.text = powerUp.ToString();
     }
 
     public void Activate()

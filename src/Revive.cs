@@ -25,7 +25,7 @@ public class Revive : MenuScreen
 
     public void Setup()
     {
-        GameObject model = Instantiate(copModel, carParent);
+        Instantiate(copModel, carParent);
 
         GameLogic.SetLayerRecursively(gameObject, 5);
     }
@@ -103,7 +103,7 @@ public class Revive : MenuScreen
         {
             t += Time.deltaTime / duration;
 
-            float number = Mathf.Lerp(duration * 1f, 0f, t);
+            float number = Mathf.Lerp(duration, 0f, t);
 
             int num = Mathf.CeilToInt(number);
 

@@ -109,7 +109,7 @@ public class RoadPiece : GameEntity
 
             for (int i = 0; i < cracksToGenerate; i++)
             {
-                MeshFilter crack = Instantiate(crackTemplate) as MeshFilter;
+                MeshFilter crack = Instantiate(crackTemplate);
                 crack.transform.SetParent(this.transform);
 
                 Vector3 position = Rennotra.Math.Rand.RandomInsideTransform(crackVolume);
@@ -117,7 +117,7 @@ public class RoadPiece : GameEntity
                 position.y = transform.position.y + crackHeight;
                 crack.transform.position = position;
                 crack.transform.localScale = Vector3.one * Random.Range(crackMinSize, crackMaxSize);
-                crack.transform.rotation = Quaternion.Euler(0, (float)Random.Range(0, 360), 0);
+                crack.transform.rotation = Quaternion.Euler(0, Random.Range(0, 360), 0);
 
                 Mesh[] crackMeshes = The.world.currentEnvironment.crackMeshes;
                 // The environment must provide at least one crack mesh.

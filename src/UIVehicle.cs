@@ -88,14 +88,13 @@ public class UIVehicle : MonoBehaviour {
 			// value there.
 			t += Time.unscaledDeltaTime * 2f;
 			float evalT = parkingCurve.Evaluate(t);
-			float evalTSlow = slowParkingCurve.Evaluate(t);
 
 			Vector3 newPos = transform.localPosition;
 			newPos.x = Mathf.Lerp(origXPos, 0f, evalT);
 			transform.localPosition = newPos;
 
 			// Turns the car half round while it slides to the centre line.
-			rot = Mathf.Lerp(origRot, origRot - (180f), evalT);
+			rot = Mathf.Lerp(origRot, origRot - 180f, evalT);
 			transform.localEulerAngles = new Vector3(0f, 0f, rot);
 			yield return null;
 		}

@@ -112,7 +112,7 @@ public class Var
 		if (GameLogic.gameState != GameState.InGame) { return; }
 		parkingSpaceBuffer -= amount;
 		// The buffer never drops below 0.5, however large the reduction.
-		parkingSpaceBuffer = Mathf.Max(0.5f, parkingSpaceBuffer); ;
+		parkingSpaceBuffer = Mathf.Max(0.5f, parkingSpaceBuffer);
 	}
 
 	/// <summary>

@@ -82,7 +82,7 @@ public class Vehicle : GameEntity
             skinToGenerate = The.gameLogic.cars[randomCarIndex];
         }
 
-        skin = (VehicleSkin)Instantiate(skinToGenerate, transform.position, transform.rotation);
+        skin = Instantiate(skinToGenerate, transform.position, transform.rotation);
         skin.transform.SetParent(transform);
         skin.owner = this;
         skin.gameObject.name = "Skin";

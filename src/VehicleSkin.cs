@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using UnityEngine;
 
 /// <summary>
@@ -136,7 +137,7 @@ public class VehicleSkin : MonoBehaviour
     /// <summary>
     /// The mesh asset of each palette filter while the editor shows a copy of it.
     /// </summary>
-    private System.Collections.Generic.Dictionary<MeshFilter, Mesh> editorMeshes = new System.Collections.Generic.Dictionary<MeshFilter, Mesh>();
+    private Dictionary<MeshFilter, Mesh> editorMeshes = new Dictionary<MeshFilter, Mesh>();
 
     internal BatchableObject[] batchableObjects = new BatchableObject[] { };
 
@@ -182,10 +183,8 @@ public class VehicleSkin : MonoBehaviour
     /// </summary>
     public int GetPaletteUV()
     {
-        System.Collections.Generic.List<VehicleSkin.SkinPalette> copiedPalettes = new System.Collections.Generic.List<SkinPalette>(palettes);
-
         Location currentEnv = The.world.currentEnvironment.locationType;
-        foreach (VehicleSkin.SkinPalette palette in copiedPalettes)
+        foreach (SkinPalette palette in palettes)
         {
             if (palette.environment == currentEnv)
             {
@@ -269,7 +268,7 @@ public class VehicleSkin : MonoBehaviour
                 {
                     // In play mode .mesh gives this renderer its own mesh instance, so the shared
                     // asset stays unchanged.
-                    paletteFilter.mesh.SetUVs(0, new System.Collections.Generic.List<Vector2>(selectedPalette));
+                    paletteFilter.mesh.SetUVs(0, new List<Vector2>(selectedPalette));
                 }
                 else
                 {
@@ -277,7 +276,7 @@ public class VehicleSkin : MonoBehaviour
                     // and its other users keep their UVs.
                     editorMeshes[paletteFilter] = paletteFilter.sharedMesh;
                     paletteFilter.sharedMesh = Instantiate(paletteFilter.sharedMesh);
-                    paletteFilter.sharedMesh.SetUVs(0, new System.Collections.Generic.List<Vector2>(selectedPalette));
+                    paletteFilter.sharedMesh.SetUVs(0, new List<Vector2>(selectedPalette));
                 }
             }
         }

@@ -694,9 +694,8 @@ public class World : MonoBehaviour
 
         RoadsideVehicle spawnedObject = null;
         var spawnableObjects = new List<RoadsideVehicle>();
-        var allObjects = roadsideVehiclePool.Cast<RoadsideVehicle>().ToList();
 
-        foreach (var go in allObjects)
+        foreach (var go in roadsideVehiclePool)
         {
             if (go == null || go.gameObject.activeSelf)
                 continue;
