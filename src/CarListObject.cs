@@ -82,8 +82,8 @@ public class CarListObject : MonoBehaviour
 			i.sprite = backgroundSprite;
 		}
 
-		// Puts the whole entry, model included, on layer 5 so the UI camera draws it.
-		GameLogic.SetLayerRecursively(gameObject, 5);
+		// Puts the whole entry, model included, on the UI layer so the UI camera draws it.
+		GameLogic.SetLayerRecursively(gameObject, LayerMask.NameToLayer("UI"));
 
 	}
 

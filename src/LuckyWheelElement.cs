@@ -30,9 +30,8 @@ public class LuckyWheelElement : MonoBehaviour
 
         Instantiate(carData.model, carParent);
 
-        // Runs after the model is instantiated, so the new model also moves onto layer 5, Unity's
-        // UI layer.
-        GameLogic.SetLayerRecursively(gameObject, 5);
+        // Runs after the model is instantiated, so the new model also moves onto the UI layer.
+        GameLogic.SetLayerRecursively(gameObject, LayerMask.NameToLayer("UI"));
     }
 
     /// <summary>

@@ -27,7 +27,7 @@ public class Revive : MenuScreen
     {
         Instantiate(copModel, carParent);
 
-        GameLogic.SetLayerRecursively(gameObject, 5);
+        GameLogic.SetLayerRecursively(gameObject, LayerMask.NameToLayer("UI"));
     }
 
     public void ReviveBtn()
