@@ -62,7 +62,7 @@ public class CarListObject : MonoBehaviour
 		lockedText.gameObject.SetActive(!isUnlocked);
 		Sprite backgroundSprite = GameUI.GetCarRaritySprite(data.GetCarRarity());
 
-		GameObject carObject = Instantiate(data.model, carParent);
+		Instantiate(data.model, carParent);
 
 		if (!isUnlocked)
 		{

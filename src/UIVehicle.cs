@@ -79,8 +79,6 @@ public class UIVehicle : MonoBehaviour {
 	IEnumerator ParkSequence() {
 		float t = 0f;
 		float origXPos = transform.localPosition.x;
-		// Sign of the start x sets which side the car comes from; at x = 0 it is 1.
-		float dirMult = Mathf.Sign(origXPos);
 		float origRot = transform.localEulerAngles.z;
 		float rot = origRot;
 		while(t < 1f) {
